@@ -1,0 +1,45 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using KNmJalnenoBD;
+using KactusServer;
+using Xunit;
+
+// Hospeda el servidor Kactus de prueba en un puerto local libre.
+public class Servidor : IDisposable
+{
+    public string Puerto;
+    public ServiceHost Host;
+
+    public Servidor()
+    {
+        TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+        libre.Start();
+        Puerto = ((IPEndPoint)libre.LocalEndpoint).Port.ToString();
+        libre.Stop();
+        Host = ServidorKactus.Hospedar(int.Parse(Puerto));
+    }
+
+    // Crea KNmJalneno como lo hace el cliente COM y lo apunta al servidor.
+    public KNmJalneno Conectar()
+    {
+        KNmJalneno servidor = new KNmJalneno();
+        ((IKNmJalneno)servidor).Set_Appserver("localhost", Puerto);
+        return servidor;
+    }
+
+    public KNmJalneno Ingresar(string usuario)
+    {
+        KNmJalneno servidor = Conectar();
+        object vDataOUT;
+        string vError;
+        Assert.Equal(0, ((IKNmJalneno)servidor).ProgramLogin(new object[] { usuario }, out vDataOUT, out vError));
+        return servidor;
+    }
+
+    public void Dispose()
+    {
+        Host.Close();
+    }
+}
