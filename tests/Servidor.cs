@@ -21,6 +21,13 @@ public class Servidor : IDisposable
         Host = ServidorKactus.Hospedar(int.Parse(Puerto));
     }
 
+    // Cierra el servidor y lo abre de nuevo en el mismo puerto: las sesiones abiertas se pierden.
+    public void Reiniciar()
+    {
+        Host.Close();
+        Host = ServidorKactus.Hospedar(int.Parse(Puerto));
+    }
+
     // Crea KNmJalneno como lo hace el cliente COM y lo apunta al servidor.
     public KNmJalneno Conectar()
     {
