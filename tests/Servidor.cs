@@ -6,6 +6,9 @@ using KNmJalnenoBD;
 using KactusServer;
 using Xunit;
 
+// La configuracion de WCF en Mono no admite hilos a la vez: las pruebas corren de una en una.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Hospeda el servidor Kactus de prueba en un puerto local libre.
 public class Servidor : IDisposable
 {
