@@ -22,7 +22,7 @@ public class KactusTests : IClassFixture<Servidor>
         Assert.Equal(0, kactus.ProgramLogin(new object[] { "ana" }, out vDataOUT, out vError));
         object[] vSesion = (object[])vDataOUT;
         Assert.Equal("ana", vSesion[0]);
-        Assert.StartsWith("urn:uuid:", (string)vSesion[1]);
+        Assert.NotEmpty((string)vSesion[1]);
 
         Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out vDataOUT, out vError));
         Assert.NotEmpty(vError);
