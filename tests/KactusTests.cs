@@ -26,6 +26,10 @@ public class KactusTests : IClassFixture<Servidor>
 
         Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out vDataOUT, out vError));
         Assert.NotEmpty(vError);
+
+        servidor.Reiniciar();
+        Assert.Equal(1, kactus.ProgramLogin(new object[] { "ana" }, out vDataOUT, out vError));
+        Assert.NotEmpty(vError);
     }
 
     [Fact]
