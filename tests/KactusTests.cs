@@ -69,6 +69,11 @@ public class KactusTests : IClassFixture<Servidor>
 
         Assert.Equal(1, kactus.EjecutarSQL(new object[] { "select * from T_NO_EXISTE" }, out vDataOUT, out vError));
         Assert.Contains("T_NO_EXISTE", vError);
+
+        Servidor.Esperar(kactus, 100);
+        Assert.Throws<COMException>(() => kactus.EjecutarSQL(new object[] { "insert into T_SQL select 3, count(*) from (with recursive C(X) as (select 1 union all select X + 1 from C where X < 3000000) select X from C)" }, out vDataOUT, out vError));
+        Assert.Equal(0, servidor.Ingresar("ana").EjecutarSQL(new object[] { "select count(*) from T_SQL where A = 3" }, out vDataOUT, out vError));
+        Assert.Equal(new object[] { new object[] { 1L } }, (object[])vDataOUT);
     }
 
     [Fact]

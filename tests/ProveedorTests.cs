@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using KNmJalnenoBD;
 using Xunit;
 
@@ -64,5 +65,12 @@ public class ProveedorTests : IClassFixture<Servidor>
         midas.AS_Execute("PROV_E", "update PROV_E set NOMBRE = 'z' where ID = 3", ref vParams, ref vOwnerData);
         object vFilas = midas.AS_GetRecords("PROV_E", -1, out vRecs, 0, "select NOMBRE from PROV_E order by ID", ref vParams, ref vOwnerData);
         Assert.Equal(new object[] { new object[] { "a" }, new object[] { "b" }, new object[] { "z" } }, (object[])vFilas);
+
+        midas = Preparar("create table PROV_N as with recursive C(X) as (select 1 union all select X + 1 from C where X < 300) select X from C;"
+                         + "create trigger PROV_LENTO after insert on PROV_E begin select count(*) from PROV_N a, PROV_N b, PROV_N c where a.X < b.X + c.X; end");
+        Servidor.Esperar(midas, 100);
+        Assert.Throws<COMException>(() => midas.AS_ApplyUpdates("PROV_E", new object[] { new object[] { 4, "e" } }, 0, out vErrores, ref vOwnerData));
+        vFilas = Preparar("select 1").AS_GetRecords("PROV_E", -1, out vRecs, 0, "select count(*) from PROV_E where ID = 4", ref vParams, ref vOwnerData);
+        Assert.Equal(new object[] { new object[] { 1L } }, (object[])vFilas);
     }
 }

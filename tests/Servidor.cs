@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using KNmJalnenoBD;
 using KactusServer;
@@ -46,6 +47,13 @@ public class Servidor : IDisposable
         string vError;
         Assert.Equal(0, ((IKNmJalneno)servidor).ProgramLogin(new object[] { usuario }, out vDataOUT, out vError));
         return servidor;
+    }
+
+    // Acorta lo que el canal de kactus espera cada respuesta: la siguiente llamada lenta agota el tiempo.
+    public static void Esperar(object kactus, int milisegundos)
+    {
+        object canal = typeof(KNmJalneno).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kactus);
+        ((IContextChannel)canal).OperationTimeout = TimeSpan.FromMilliseconds(milisegundos);
     }
 
     public void Dispose()

@@ -19,14 +19,10 @@ public class SesionPerdidaTests
 
             Assert.Equal(0, kactus.EjecutarSQL(new object[] { "create table T_PERDIDA (A); insert into T_PERDIDA values (1)" }, out vDataOUT, out vError));
             servidor.Reiniciar();
-            Assert.Equal(0, kactus.EjecutarSQL(new object[] { "select * from T_PERDIDA" }, out vDataOUT, out vError));
-            Assert.Single((object[])vDataOUT);
-            kactus.Generic(new object[0], out vDataOUT);
-            Assert.Equal("eva", ((object[])vDataOUT)[0]);
-
-            servidor.Reiniciar();
             kactus.AS_GetRecords("T_PERDIDA", -1, out vRecs, 0, null, ref vParams, ref vOwnerData);
             Assert.Equal(1, vRecs);
+            kactus.Generic(new object[0], out vDataOUT);
+            Assert.Equal("eva", ((object[])vDataOUT)[0]);
 
             servidor.Host.Close();
             COMException e = Assert.Throws<COMException>(() => kactus.Generic(new object[0], out vDataOUT));

@@ -69,19 +69,9 @@ namespace KNmJalnenoBD
                     return resultado;
                 }
             }
-            catch(TimeoutException)
+            catch (TimeoutException e)
             {
-                InicializaServer();
-
-                object resultado = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resultado == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return resultado;
-                }
+                throw new  COMException( e.GetType().FullName + Message);
             }
             catch(Exception e)
             {
@@ -502,10 +492,6 @@ namespace KNmJalnenoBD
             int resultado2;
             object[] vDataOUT2;
 
-            object[] vDatos3;
-            int resultado3;
-            object[] vDataOUT3;
-
             try
             {
                  vDatos      = (object[])(pDataIN);
@@ -533,16 +519,9 @@ namespace KNmJalnenoBD
                 return resultado2;
 
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                InicializaServer();
-
-                vDatos3     = (object[])(pDataIN);
-                resultado3  = com.EjecutarSQL(vDatos3,out vDataOUT3, out pStError);
-
-                pDataOUT    = vDataOUT3;
-
-                return resultado3;
+                throw new  COMException(e.GetType().FullName  + "  " + Message);
             }
 
             catch(Exception e)
