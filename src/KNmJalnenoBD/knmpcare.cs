@@ -17,23 +17,23 @@ namespace KNmJalnenoBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
 
 //*******************************FUNCIONES DE RECONEXION********************************
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in,out g_data_out,out g_Txterror)==1)
             {
                 throw new  COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com  = new ServiceWrapper<KNmJalnenoBD.ServiceReference.IKNmJalnenoWCF>(valueA, valueB).Channel;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            com  = new ServiceWrapper<KNmJalnenoBD.ServiceReference.IKNmJalnenoWCF>(pStServidor, pStPuerto).Channel;
         }
 //***********************************METODOS ADAPTACION ADO***************************************
         public object AS_ApplyUpdates( string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData )
