@@ -92,7 +92,7 @@ namespace KNmJalnenoBD
 
             object[] vParametros;
         
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 vParametros = (object[])(Params);
             }
