@@ -434,10 +434,7 @@ namespace KNmJalnenoBD
         {
             try
             {
-                object[] vDatos     = (object[])(pDataIN);
-                int resultado       = com.GenerarRMT(vDatos);
-
-                return resultado;
+                return com.GenerarRMT((object[])(pDataIN));
             }
             catch(System.ServiceModel.FaultException e)
             {
@@ -461,8 +458,7 @@ namespace KNmJalnenoBD
         {
             try
             {
-                object[] vDataIN    = (object[])(pDataIN);
-                                      com.AsignaEmpresa( vDataIN);
+                com.AsignaEmpresa((object[])(pDataIN));
             }
             catch(System.ServiceModel.FaultException e)
             {
@@ -488,10 +484,6 @@ namespace KNmJalnenoBD
             int resultado;
             object[] vDataOUT;
 
-            object[] vDatos2;
-            int resultado2;
-            object[] vDataOUT2;
-
             try
             {
                  vDatos      = (object[])(pDataIN);
@@ -511,12 +503,12 @@ namespace KNmJalnenoBD
             {
                 InicializaServer();
 
-                vDatos2 = (object[])(pDataIN);
-                resultado2 = com.EjecutarSQL(vDatos2, out vDataOUT2, out pStError);
+                vDatos = (object[])(pDataIN);
+                resultado = com.EjecutarSQL(vDatos, out vDataOUT, out pStError);
 
-                pDataOUT = vDataOUT2;
+                pDataOUT = vDataOUT;
 
-                return resultado2;
+                return resultado;
 
             }
             catch (TimeoutException e)
